@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class Treassure : MonoBehaviour
+{
+    public float speed = 0.5f;
+    /// <summary>
+    /// Set via SetPlayerPos, which also turns on IsMoving.
+    /// </summary>
+    private Transform playerPos;
+    public bool IsMoving { get; private set; }
+    /// <summary>
+    /// Drop chance in percent, per the field comment.
+    /// </summary>
+    public int GoldValue = 10;
+    public int probabilityOfDrop = 60; // percentage
+
+    public void SetPlayerPos(Transform playerPosition)
+    {
+        playerPos = playerPosition;
+        IsMoving = true;
+    }
+
+    void Update()
+    {
+    }
+
+}
