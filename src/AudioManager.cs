@@ -1,4 +1,3 @@
-using UnityEngine.Audio;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
