@@ -42,9 +42,14 @@ namespace UnityEngine
             return prefab;
         }
 
-        // Runs one frame with these keys held: Start, physics and contacts, Update, animators, then
-        // destroys and a pending scene load.
         public static void Frame(params KeyCode[] held)
+        {
+            Frame(null, held);
+        }
+
+        // Runs one frame with these keys held: Start, physics and contacts, a UI button press (the
+        // event system's part, if any), Update, animators, then destroys and a pending scene load.
+        public static void Frame(Action press, params KeyCode[] held)
         {
             Input.Hold(held);
             Time.deltaTime = step * Time.timeScale;
@@ -55,6 +60,7 @@ namespace UnityEngine
                 Call(script, "Start");
             }
             Physics2D.Simulate(Time.deltaTime);
+            press?.Invoke();
             foreach (var script in Scripts().Where(s => s.gameObject.live && s.isActiveAndEnabled))
             {
                 Call(script, "Update");

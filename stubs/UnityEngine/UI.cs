@@ -12,7 +12,7 @@ namespace UnityEngine.UI
             {
                 if (value != shown && gameObject.activeInHierarchy)
                 {
-                    Host.Print(name + ": " + value);
+                    Host.Print("[" + name + "] " + value);
                 }
                 shown = value;
             }
