@@ -66,6 +66,9 @@ public class GameController : MonoBehaviour
     void EndWave()
     {
         AudioManager.instance.Play(AudioManager.SoundType.WaveEnd);
+        if (waveNum % 10 == 0){
+            Enemy.IncreaseBonuses();
+        }
         // Every fifth wave opens the shop and pauses the wave loop until StartCountdown is called,
         // without starting the timer.
         if (waveNum % 5 == 0){
@@ -74,11 +77,6 @@ public class GameController : MonoBehaviour
             PlayerController.instance.ResetBonuses();
             return;
         } 
-        // Any multiple of 10 is also a multiple of 5, so the return above is reached first and
-        // this branch never runs.
-        if (waveNum % 10 == 0){
-            Enemy.IncreaseBonuses();
-        }
         timeTillNextWave = 5;
     }
 

@@ -29,11 +29,14 @@ public class PauseMenu : MonoBehaviour
         // Setting the flag makes the next GameController to wake reset the static wave, stat and
         // enemy bonus state.
         GameController.shouldReset = true;
+        GamePaused = false;
+        Time.timeScale = 1f;
         SceneManager.LoadScene(1);
         AudioManager.instance.Play(AudioManager.SoundType.Click);
     }
     public void LoadMenu(){
         Debug.Log("Load main menu");
+        GamePaused = false;
         SceneManager.LoadScene("MainMenu");
         AudioManager.instance.Play(AudioManager.SoundType.Click);
     }

@@ -135,9 +135,9 @@ public class PlayerController : MonoBehaviour
             increaseHealthBonusList[i] = new Tuple<int, float>(increaseHealthBonusList[i].Item1, increaseHealthBonusList[i].Item2 - Time.deltaTime);
             if (increaseHealthBonusList[i].Item2 <= 0){
                 WearOfIncreaseHPPotion(increaseHealthBonusList[i].Item1);
-                // Removing at i shifts the next entry into i, and i++ then skips it for this
-                // frame, so that entry loses no time this frame.
+                // Removing at i shifts the next entry into i, so i steps back to visit it.
                 increaseHealthBonusList.RemoveAt(i);
+                i--;
             }
         }
         for (int i = 0; i < attackBonusList.Count; i++){
@@ -145,6 +145,7 @@ public class PlayerController : MonoBehaviour
             if(attackBonusList[i].Item2 <= 0){
                 WearOfIncreasedAttackPotion(attackBonusList[i].Item1);
                 attackBonusList.RemoveAt(i);
+                i--;
             }
         }
     }
@@ -283,10 +284,10 @@ public class PlayerController : MonoBehaviour
     void Update()
     {
         DecreaseTimeOnBonusPotions();
+        CheckForTreassure();
         animator.SetInteger("health", remainingHP);
-        // This runs every frame while dead; PlayerDead is not rate limited, so it is replayed each
-        // frame.
-        if (remainingHP <= 0)
+        // Runs once, in the frame the player dies, so PlayerDead plays once.
+        if (remainingHP <= 0 && !youDiedUI.activeSelf)
         {
             youDiedUI.SetActive(true);
             GetComponent<PlayerMovement>().enabled = false;

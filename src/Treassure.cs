@@ -22,6 +22,10 @@ public class Treassure : MonoBehaviour
 
     void Update()
     {
+        if (IsMoving)
+        {
+            transform.position = Vector3.MoveTowards(transform.position, playerPos.position, speed * Time.deltaTime);
+        }
     }
 
 }
