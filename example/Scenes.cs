@@ -116,7 +116,7 @@ public static class Scenes
         coin.AddComponent<Animator>().AddClip("Spin", null, 0.5f, (0.5f, "RemoveAnimator"));
         Host.Prefab(coin);
 
-        var enemy = Box(Make("Enemy"), "Enemy", EnemyLayer, 0.8f, 1.6f);
+        var enemy = Box(Make("Enemy"), "Enemy", EnemyLayer, 0.8f, 1.6f, true);
         var enemyAnimator = enemy.AddComponent<Animator>();
         enemyAnimator.SetInteger("health", 100);
         enemyAnimator.AddClip("Attack", "attacks", 0.6f, (0f, "DissableMovement"), (0.3f, "Attack"), (0.6f, "EnableMovement"));
