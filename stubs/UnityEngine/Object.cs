@@ -30,7 +30,7 @@ namespace UnityEngine
             return copy;
         }
 
-        // The live, active objects that hold a component of this type.
+        // The components of this type on the live, active objects.
         public static Object[] FindObjectsOfType(Type type)
         {
             return Host.Active().SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
