@@ -89,7 +89,6 @@ public static class Scenes
         playerAnimator.AddClip("Attack", "attacks", 0.3f, (0.1f, "Attack"), (0.3f, "StoppedAttacking"));
         var movement = player.AddComponent<PlayerMovement>();
         movement.checkGroundPos = Make("GroundCheck", player, 0, -0.8f).transform;
-        movement.checkRadius = 0.1f;
         movement.whatIsGround = 1 << GroundLayer;
         movement.playerAnimator = playerAnimator;
         var weapon = player.AddComponent<Weapon>();

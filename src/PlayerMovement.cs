@@ -156,9 +156,9 @@ public class PlayerMovement : MonoBehaviour
     private void CheckGround()
     {
         // Being on the ground refills both jumps every frame, so the double jump only counts while
-        // airborne.
+        // airborne; a body still rising from a jump has not landed yet.
         isOnGround = (bool)Physics2D.OverlapCircle(checkGroundPos.position, checkRadius, whatIsGround);
-        if (isOnGround)
+        if (isOnGround && GetComponent<Rigidbody2D>().velocity.y <= 0)
         {
             jumpsLeft = MAX_JUMPS;
             isJumping = false;
