@@ -25,10 +25,11 @@ public class PlayerController : MonoBehaviour
     private float checkTreassureRadius = 1.5f;
     /// <summary>
     /// Each entry holds the bonus amount and the seconds left; a Tuple cannot be changed, so each
-    /// tick replaces the entry.
+    /// tick replaces the entry. Static like the MAX_HP and attack bonus they raise, so the next
+    /// player can take them off.
     /// </summary>
-    private List<Tuple<int, float>> increaseHealthBonusList;
-    private List<Tuple<int, float>> attackBonusList;
+    private static List<Tuple<int, float>> increaseHealthBonusList = new List<Tuple<int, float>>();
+    private static List<Tuple<int, float>> attackBonusList = new List<Tuple<int, float>>();
     
     public static PlayerController instance;
 
@@ -57,6 +58,8 @@ public class PlayerController : MonoBehaviour
         health.text = remainingHP + " / " + MAX_HP;
         goldText.text = "Gold: " + gold;
         healthBar.SetStartHealth(remainingHP);
+        // Bonuses still running when the last scene ended wear off here.
+        ResetBonuses();
         increaseHealthBonusList = new List<Tuple<int, float>>();
         attackBonusList = new List<Tuple<int, float>>();
     }

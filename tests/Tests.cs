@@ -286,6 +286,9 @@ public class Jobs : Play
         Run("x300");
         Assert.Equal(max + " / " + max, Shown("HP"));
         Assert.Equal(max, Find<Slider>().value);
+        Drop(2, 1);
+        Run("D x10", "Escape", "click PauseMenu.RestartGame", "x1");
+        Assert.Equal(max + " / " + max, Shown("HP"));
     }
 
     [Fact]
