@@ -95,6 +95,8 @@ public class GameController : MonoBehaviour
         wave.text = "Wave 1";
         waveNum = 1;
         enemiesRemaining = 2;
+        enemiesWaiting = 0;
+        timeTillNextWave = 0;
         waveCountdown.text = "Enemies remaining " + 2;
         PlayerStats.ResetStats();
         Enemy.ResetBonuses();

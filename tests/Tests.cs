@@ -22,18 +22,12 @@ public abstract class Play
         Scenes.Register();
     }
 
-    // A countdown that a game left running carries into the next game, so that one is played out
-    // first. The seed makes the first enemy come from the right.
+    // The seed makes the first enemy come from the right.
     protected static void NewGame()
     {
         UnityEngine.Random.InitState(0);
         SceneManager.LoadScene(0);
         Run("x1", "click MenuController.StartGame", "x1");
-        if (Shown("Countdown").StartsWith("Next"))
-        {
-            RunUntil(() => Shown("Wave") != "Wave 1", 400);
-            NewGame();
-        }
     }
 
     protected static void Run(params string[] lines)
@@ -141,6 +135,9 @@ public class Jobs : Play
         Assert.Equal("Wave 1", Shown("Wave"));
         Assert.Equal(1, PlayerStats.Strength);
         Assert.Equal(100, WaitForEnemy().GetComponent<Enemy>().MAX_HP);
+        Run("P", "click StatsUIController.ConfirmUpgrades", "x1", "Escape", "click PauseMenu.LoadMenu");
+        Run("x1", "click MenuController.StartGame", "x1");
+        Assert.Equal("Enemies remaining 2", Shown("Countdown"));
         SceneManager.LoadScene(0);
         Run("x1", "click MenuController.Quit");
         Assert.True(Host.Quit);
