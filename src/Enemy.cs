@@ -152,7 +152,7 @@ public class Enemy : MonoBehaviour, IDamagable
     void TakeDamage(int damage){
         // The bar shrinks by the damage as a share of MAX_HP, which assumes the bar's full x scale
         // is 1.
-        float progress = (float)damage / (float)MAX_HP; 
+        float progress = (float)damage / MAX_HP; 
         cur_hp -= damage;
         healthBar.localScale -= new Vector3(progress, 0, 0);
 

@@ -254,7 +254,6 @@ public class PlayerController : MonoBehaviour
             if (damage < 0){
                 damage = 0;
             }
-            float progress = (float)damage / (float)MAX_HP;
             var newHealth = remainingHP - damage;
             remainingHP = newHealth <= 0 ? 0 : newHealth;
             healthBar.SetHealth(remainingHP);

@@ -112,7 +112,7 @@ public class PlayerMovement : MonoBehaviour
                 Flip();
             }
 
-            transform.position -= new Vector3(Time.deltaTime * speed, 0, 0); ;
+            transform.position -= new Vector3(Time.deltaTime * speed, 0, 0);
 
             playerAnimator.SetBool("isRunning", true);
             isRunning = isOnGround;
@@ -157,7 +157,7 @@ public class PlayerMovement : MonoBehaviour
     {
         // Being on the ground refills both jumps every frame, so the double jump only counts while
         // airborne; a body still rising from a jump has not landed yet.
-        isOnGround = (bool)Physics2D.OverlapCircle(checkGroundPos.position, checkRadius, whatIsGround);
+        isOnGround = Physics2D.OverlapCircle(checkGroundPos.position, checkRadius, whatIsGround);
         if (isOnGround && GetComponent<Rigidbody2D>().velocity.y <= 0)
         {
             jumpsLeft = MAX_JUMPS;

@@ -13,7 +13,7 @@ public class SpawnEnemyController : MonoBehaviour
         for (int i = 0; i < enemiesToSpwan; i++)
         {
             // Random.Range with ints excludes the upper bound, so this returns 0 or 1.
-            GameObject mEnemy = Instantiate(enemyPrefab, spawnPoints[Random.Range(0, 2)].position, Quaternion.identity);
+            Instantiate(enemyPrefab, spawnPoints[Random.Range(0, 2)].position, Quaternion.identity);
 
         }
     }
@@ -21,7 +21,7 @@ public class SpawnEnemyController : MonoBehaviour
     {
         for (int i = 0; i < enemiesToSpwan; i++)
         {
-            GameObject mEnemy = Instantiate(enemyPrefab, spawnPoints[Random.Range(0, 2)].position, Quaternion.identity);
+            Instantiate(enemyPrefab, spawnPoints[Random.Range(0, 2)].position, Quaternion.identity);
 
         }
     }
