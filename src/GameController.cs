@@ -77,7 +77,7 @@ public class GameController : MonoBehaviour
             PlayerController.instance.ResetBonuses();
             return;
         } 
-        timeTillNextWave = 5;
+        timeTillNextWave = waveTimeout;
     }
 
     public void RecieveGoldH(){
@@ -97,7 +97,7 @@ public class GameController : MonoBehaviour
         enemiesRemaining = 2;
         enemiesWaiting = 0;
         timeTillNextWave = 0;
-        waveCountdown.text = "Enemies remaining " + 2;
+        waveCountdown.text = "Enemies remaining " + enemiesRemaining;
         PlayerStats.ResetStats();
         Enemy.ResetBonuses();
         
