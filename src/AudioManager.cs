@@ -69,7 +69,7 @@ public class AudioManager : MonoBehaviour {
         }
         return true;
     }
-    private bool CanPLaySound(SoundType soundType) {
+    private bool CanPlaySound(SoundType soundType) {
         switch(soundType){
             case SoundType.PlayerMove:
                 return CanPlaySpecialSound(soundType, 0.3f);
@@ -89,7 +89,7 @@ public class AudioManager : MonoBehaviour {
         s.Source.Stop();
     }
     public void Play(SoundType type) {
-        if (CanPLaySound(type)){
+        if (CanPlaySound(type)){
             Sound s = Array.Find(sounds, sound => sound.type == type);
             if (s == null) {
                 Debug.LogWarning("Sound " + type + " not found!");

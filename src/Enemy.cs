@@ -56,13 +56,13 @@ public class Enemy : MonoBehaviour, IDamagable
         // state, attackPos2 for any other.
         var pos = animatorState.IsName("Attack") ? attackPos : attackPos2;
         Collider2D[] hitPlayer = Physics2D.OverlapCircleAll(pos.position, attackRadius, whatIsPlayer);
-        foreach (var enemy in hitPlayer)
+        foreach (var player in hitPlayer)
         {
-            if (enemy.CompareTag("Player"))
+            if (player.CompareTag("Player"))
             {
                 Debug.Log("Player hit!");
-                var enemyController = enemy.GetComponent<PlayerController>();
-                if (enemyController != null && enemyController.TakeDamage(damage)){
+                var playerController = player.GetComponent<PlayerController>();
+                if (playerController != null && playerController.TakeDamage(damage)){
                     Debug.Log("Player died");
                 }
                 // Stops after the first Player-tagged collider, so the player is damaged at most
@@ -92,8 +92,8 @@ public class Enemy : MonoBehaviour, IDamagable
     /// Spawns two coins when the chance beats the roll, offset 0.215 to each side, with the second
     /// one turned 180 degrees to face the other way.
     /// </summary>
-    bool SpawnTreassure(int treassureProbability, int probability, GameObject treassure){
-        if (treassureProbability >= probability){
+    bool SpawnTreassure(int treassureProbability, int roll, GameObject treassure){
+        if (treassureProbability >= roll){
             var delta = new Vector3(0.215f, 0, 0);
             Instantiate(treassure, treassureSpawnPoint.position-delta, Quaternion.identity);
             var treassure2 = Instantiate(treassure, treassureSpawnPoint.position+delta, Quaternion.identity);
@@ -102,8 +102,8 @@ public class Enemy : MonoBehaviour, IDamagable
         }
         return false;
     }
-    bool SpawnPotion(int potionProbability, int probability, GameObject potion){
-        if(potionProbability >= probability){
+    bool SpawnPotion(int potionProbability, int roll, GameObject potion){
+        if(potionProbability >= roll){
             Instantiate(potion, treassureSpawnPoint.position, Quaternion.identity);
             return true;
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 public interface IDamagable
 {
     /// <summary>
-    /// Returns HP stolen; Weapon.Attack sums it over all targets.
+    /// Returns the score for the hit; Weapon.Attack sums it over all targets.
     /// </summary>
     int TakeDamage(Weapon weapon);
     bool RecieveHealing(int hpHealed);

@@ -13,7 +13,7 @@ public class Weapon : MonoBehaviour
     /// </summary>
     public int Attack(LayerMask whatIsHitable, int str, int dex)
     {
-        int totalHpStealed = 0;
+        int totalScore = 0;
         Collider2D[] hitCollider = Physics2D.OverlapCircleAll(checkAttackPos.position, radius, whatIsHitable);
         foreach (var hit in hitCollider)
         {
@@ -23,10 +23,10 @@ public class Weapon : MonoBehaviour
                 Debug.Log("Hit " + hit.tag);
                 // Every other hit must carry an IDamagable component; the sum of the values it
                 // returns is passed back.
-                totalHpStealed += hit.GetComponent<IDamagable>().TakeDamage(this);
+                totalScore += hit.GetComponent<IDamagable>().TakeDamage(this);
             }
         }
-        return totalHpStealed;
+        return totalScore;
     }
 
     public int Attack(LayerMask whatIsHitable)
