@@ -28,7 +28,7 @@ public class AttackBonusPotion : MonoBehaviour, IPotion
     }
 
     /// <summary>
-    /// Drop chance, presumably a percentage like Treassure's.
+    /// Drop chance in percent, like Treassure's.
     /// </summary>
     public int GetProbabilityOfDrop()
     {

@@ -8,9 +8,6 @@ public class Treassure : MonoBehaviour
     /// </summary>
     private Transform playerPos;
     public bool IsMoving { get; private set; }
-    /// <summary>
-    /// Drop chance in percent, per the field comment.
-    /// </summary>
     public int GoldValue = 10;
     public int probabilityOfDrop = 60; // percentage
 
