@@ -60,8 +60,6 @@ public class PlayerController : MonoBehaviour
         healthBar.SetStartHealth(remainingHP);
         // Bonuses still running when the last scene ended wear off here.
         ResetBonuses();
-        increaseHealthBonusList = new List<Tuple<int, float>>();
-        attackBonusList = new List<Tuple<int, float>>();
     }
 
     /// <summary>
